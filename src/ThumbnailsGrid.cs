@@ -54,7 +54,7 @@ namespace GoonCam
             {
                 // Ctrl+wheel can push the value past the limits, so it is clamped to 3..10 here.
                 _columns = Math.Max(3, Math.Min(10, value));
-                if (Recording != null)
+                if (RecordingHasFrames)
                     UpdateThumbnailDimensions();
 
                 _drawingPanel.Invalidate();

@@ -186,8 +186,7 @@ namespace GoonCam.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Each time you start recording you need to setup a new file to save your recording.
-        ///After you finish recording, it will be saved automatically in the selected file..
+        ///   Looks up a localized string similar to Press {0} to start recording....
         /// </summary>
         internal static string StartRecordingMessage {
             get {
@@ -206,7 +205,7 @@ namespace GoonCam.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to When stop recording,the recorded images will be saved in the selected file, overwriting the old file..
+        ///   Looks up a localized string similar to Press {0} to stop recording....
         /// </summary>
         internal static string StopRecordingMessage {
             get {
@@ -230,6 +229,15 @@ namespace GoonCam.Properties {
         internal static string UnsavedRecordingMessage {
             get {
                 return ResourceManager.GetString("UnsavedRecordingMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preparing,Waiting for response,In progress,Complete,Cancelled,Error.
+        /// </summary>
+        internal static string UploadStateNames {
+            get {
+                return ResourceManager.GetString("UploadStateNames", resourceCulture);
             }
         }
         
