@@ -224,10 +224,14 @@ namespace GoonCam
         public void DrawMouseCursor(Image image)
         {
             // Graphics.FromImage throws for indexed pixel formats, so frames must use a
-            // non-indexed format.
-            using (Graphics g = Graphics.FromImage(image))
+            // non-indexed format. Frames are drawn on several threads at once, and the cursor
+            // cache and its bitmaps are shared, so one frame is drawn at a time.
+            lock (_cursors)
             {
-                g.DrawImage(GetIcon(), GetCursorCoordinates());
+                using (Graphics g = Graphics.FromImage(image))
+                {
+                    g.DrawImage(GetIcon(), GetCursorCoordinates());
+                }
             }
         }
 
