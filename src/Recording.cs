@@ -522,6 +522,9 @@ namespace GoonCam
 
                 CloseTemporaryFiles();
             }
+            // The recording's own file marks the three files beside it; Save writes only while it
+            // exists, and the Open dialog lists it.
+            File.Create(archiveFilePath).Close();
             FileName = archiveFilePath;
             Unsaved = false;
         }
