@@ -1,0 +1,35 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace GoonCam.Tests
+{
+    public class ConvertTests
+    {
+        [Fact]
+        public void ConvertToGifKeepsEachFrameWithItsDelay()
+        {
+            var colors = new[] { Color.Red, Color.Lime, Color.Blue };
+            var recording = Frames.WithColors(colors, new[] { 100, 200, 300 });
+            var done = new ManualResetEvent(false);
+            recording.GifConversionDone += (s, e) => done.Set();
+
+            recording.ConvertToGif(0, 3, 0, false, false, 40, 30, true);
+
+            Assert.True(done.WaitOne(30000));
+            using (var gif = Image.FromStream(new MemoryStream(recording.Gif)))
+            {
+                Assert.Equal(3, gif.GetFrameCount(FrameDimension.Time));
+                for (int i = 0; i < 3; i++)
+                {
+                    // libgdiplus gives each frame's own delay, in hundredths of a second.
+                    gif.SelectActiveFrame(FrameDimension.Time, i);
+                    Assert.Equal((i + 1) * 10, System.BitConverter.ToInt32(gif.GetPropertyItem(0x5100).Value, 0));
+                    Assert.True(Frames.Near(((Bitmap)gif).GetPixel(20, 15), colors[i]));
+                }
+            }
+        }
+    }
+}
