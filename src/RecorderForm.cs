@@ -111,6 +111,8 @@ namespace GoonCam
             if (!Settings.RecordingWindowPosition.IsEmpty)
             {
                 var bounds = Settings.RecordingWindowPosition;
+                // Mono centers the form after Load, so the saved place must end the centering.
+                this.StartPosition = FormStartPosition.Manual;
                 this.Left = bounds.Left;
                 this.Top = bounds.Top;
                 this.Width = bounds.Width;
