@@ -120,6 +120,9 @@ namespace GoonCam
 					int w = _image.Width;
 					int h = _image.Height;
 					_graphics.DrawImage(_image, x, y, w, h);
+					// Mono sends drawing to the X server only when idle, and the Invalidate below
+					// leaves it no idle time, so the frame is flushed here.
+					_graphics.Flush();
 				}
 				// Invalidating from inside Paint keeps repainting for as long as playback runs.
 				// This is what drives frame timing.
