@@ -119,6 +119,8 @@ namespace GoonCam
             {
                 File.WriteAllBytes(form.FileName, _gif);
             }
+            // Under Mono without a window manager the keyboard stays with the closed dialog.
+            this.Focus();
         }
 
         private void _resizeCheckBox_CheckedChanged(object sender, EventArgs e)
@@ -131,6 +133,7 @@ namespace GoonCam
             if (_recording != null && _recording.GifConversionInProgress)
             {
                 MessageBox.Show(Properties.Resources.ConversionInProgress, "Convert");
+                this.Focus();
                 e.Cancel = true;
             }
         }

@@ -96,11 +96,31 @@ namespace GoonCam
             _previewButton.Enabled = hasFrames;
         }
 
+        /// <summary>
+        /// Under Mono without a window manager the keyboard stays with a dialog after it closes,
+        /// and Escape would no longer reach the editor, so the editor takes it back.
+        /// </summary>
+        private DialogResult ShowDialog(CommonDialog dialog)
+        {
+            var result = dialog.ShowDialog();
+            this.Focus();
+            return result;
+        }
+
+        /// <summary>
+        /// Shows a message and takes the keyboard back afterwards, as ShowDialog does.
+        /// </summary>
+        private void ShowMessage(string text, string caption)
+        {
+            MessageBox.Show(text, caption);
+            this.Focus();
+        }
+
         private void _openButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog form = new OpenFileDialog();
             form.Filter = Properties.Resources.RecordingTypeFilter;
-            if (form.ShowDialog() == DialogResult.OK)
+            if (this.ShowDialog(form) == DialogResult.OK)
             {
                 IRecording recording;
                 try
@@ -109,7 +129,7 @@ namespace GoonCam
                 }
                 catch (IncorrectMetadataFormatException exception)
                 {
-                    MessageBox.Show(exception.Message, "Open");
+                    this.ShowMessage(exception.Message, "Open");
                     return;
                 }
                 this.Recording = recording;
@@ -134,7 +154,7 @@ namespace GoonCam
             }
             catch (FileCanNotBeDeletedException exception)
             {
-                MessageBox.Show(exception.Message, "Save");
+                this.ShowMessage(exception.Message, "Save");
             }
             this.UpdateControls();
         }
@@ -149,7 +169,7 @@ namespace GoonCam
             SaveFileDialog form = new SaveFileDialog();
             form.Filter = Properties.Resources.RecordingTypeFilter;
             form.DefaultExt = Properties.Resources.RecordingExtension;
-            if (form.ShowDialog() == DialogResult.OK)
+            if (this.ShowDialog(form) == DialogResult.OK)
             {
                 try
                 {
@@ -157,7 +177,7 @@ namespace GoonCam
                 }
                 catch (FileCanNotBeDeletedException exception)
                 {
-                    MessageBox.Show(exception.Message, "Save");
+                    this.ShowMessage(exception.Message, "Save");
                 }
             }
             this.UpdateControls();
@@ -244,6 +264,7 @@ namespace GoonCam
             var form = new PreviewForm();
             form.Recording = _recording;
             form.ShowDialog(this);
+            this.Focus();
         }
 
         private void Editor_FormClosed(object sender, FormClosedEventArgs e)
