@@ -1020,6 +1020,8 @@ namespace GoonCam
             {
                 File.Delete(_tiffFileName);
             }
+            // PrepareTiff reuses the TIFF while it has a name, so the name goes with the file.
+            _tiffFileName = null;
         }
 
         public void Close()

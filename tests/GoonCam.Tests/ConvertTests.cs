@@ -13,13 +13,8 @@ namespace GoonCam.Tests
         {
             var colors = new[] { Color.Red, Color.Lime, Color.Blue };
             var recording = Frames.WithColors(colors, new[] { 100, 200, 300 });
-            var done = new ManualResetEvent(false);
-            recording.GifConversionDone += (s, e) => done.Set();
 
-            recording.ConvertToGif(0, 3, 0, false, false, 40, 30, true);
-
-            Assert.True(done.WaitOne(30000));
-            using (var gif = Image.FromStream(new MemoryStream(recording.Gif)))
+            using (var gif = Convert(recording))
             {
                 Assert.Equal(3, gif.GetFrameCount(FrameDimension.Time));
                 for (int i = 0; i < 3; i++)
@@ -30,6 +25,33 @@ namespace GoonCam.Tests
                     Assert.True(Frames.Near(((Bitmap)gif).GetPixel(20, 15), colors[i]));
                 }
             }
+        }
+
+        [Fact]
+        public void ConvertAfterAnEditTakesTheEditedFrames()
+        {
+            var recording = Frames.WithColors(new[] { Color.Red, Color.Lime, Color.Blue }, new[] { 100, 100, 100 });
+            Convert(recording).Dispose();
+            Frames.Select(recording, 0);
+            recording.Execute(new DeleteCommand(recording.Selection));
+
+            using (var gif = Convert(recording))
+            {
+                Assert.Equal(2, gif.GetFrameCount(FrameDimension.Time));
+                Assert.True(Frames.Near(((Bitmap)gif).GetPixel(20, 15), Color.Lime));
+            }
+        }
+
+        /// <summary>
+        /// The whole recording at its own size, as the Convert screen does by default.
+        /// </summary>
+        static Image Convert(Recording recording)
+        {
+            var done = new ManualResetEvent(false);
+            recording.GifConversionDone += (s, e) => done.Set();
+            recording.ConvertToGif(0, recording.FramesCount, 0, false, false, 40, 30, true);
+            Assert.True(done.WaitOne(30000));
+            return Image.FromStream(new MemoryStream(recording.Gif));
         }
     }
 }
