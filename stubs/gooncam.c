@@ -459,6 +459,10 @@ static void *hotkey_thread(void *unused)
             XNextEvent(hotkeyDisplay, &event);
             if (event.type != KeyPress)
                 continue;
+            /* The grab would keep the keys that follow, a modifier's release among them, from
+               the focused window, which would then take that modifier as still held. */
+            XUngrabKeyboard(hotkeyDisplay, event.xkey.time);
+            XFlush(hotkeyDisplay);
             unsigned int modifiers = event.xkey.state & (ShiftMask | ControlMask | Mod1Mask);
             for (struct hotkey *h = hotkeys; h; h = h->next) {
                 if (h->keycode == event.xkey.keycode && h->modifiers == modifiers)
