@@ -218,6 +218,7 @@ namespace GoonCam
             this.Name = "SettingsForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Settings";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SettingsForm_FormClosing);
             this.Load += new System.EventHandler(this.SettingsForm_Load);
             this._recordingGroupBox.ResumeLayout(false);
             this._recordingGroupBox.PerformLayout();

@@ -37,6 +37,16 @@ namespace GoonCam
             _keepAspectCheckBox.Checked = Settings.KeepAspect;
         }
 
+        /// <summary>
+        /// Mono's NumericUpDown does not always take a typed number when it loses focus; reading
+        /// Value takes it, so both numbers are saved again when the form closes.
+        /// </summary>
+        private void SettingsForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            Settings.FPS = (int)_fpsNumericUpDown.Value;
+            Settings.FuzzFactor = (int)_fuzzFactorNumericUpDown.Value;
+        }
+
         private void _fpsNumericUpDown_ValueChanged(object sender, EventArgs e)
         {
             Settings.FPS = (int)_fpsNumericUpDown.Value;
