@@ -113,6 +113,21 @@ static void remove_object(struct object *gone)
     }
 }
 
+/* Frees a handle of the given kind: a DC, or a bitmap or icon with its GpBitmap. */
+static BOOL free_object(void *handle, enum kind kind)
+{
+    pthread_mutex_lock(&lock);
+    struct object *o = find_object(handle, kind <= MEMORY_DC);
+    BOOL found = o && (kind <= MEMORY_DC || o->kind == kind);
+    if (found) {
+        if (o->kind >= BITMAP)
+            GdipDisposeImage(o->bitmap);
+        remove_object(o);
+    }
+    pthread_mutex_unlock(&lock);
+    return found;
+}
+
 static Display *get_display(void)
 {
     if (!display)
@@ -158,12 +173,7 @@ void *GetWindowDC(void *hwnd)
 int ReleaseDC(void *hwnd, void *hdc)
 {
     (void)hwnd;
-    pthread_mutex_lock(&lock);
-    struct object *o = find_object(hdc, 1);
-    if (o)
-        remove_object(o);
-    pthread_mutex_unlock(&lock);
-    return o != NULL;
+    return free_object(hdc, SCREEN_DC);
 }
 
 /* ---------------------------------------------------------------- gdi32 */
@@ -204,24 +214,12 @@ void *SelectObject(void *hdc, void *object)
 
 BOOL DeleteDC(void *hdc)
 {
-    pthread_mutex_lock(&lock);
-    struct object *o = find_object(hdc, 1);
-    if (o)
-        remove_object(o);
-    pthread_mutex_unlock(&lock);
-    return o != NULL;
+    return free_object(hdc, MEMORY_DC);
 }
 
 BOOL DeleteObject(void *handle)
 {
-    pthread_mutex_lock(&lock);
-    struct object *o = find_object(handle, 0);
-    if (o && o->kind == BITMAP) {
-        GdipDisposeImage(o->bitmap);
-        remove_object(o);
-    }
-    pthread_mutex_unlock(&lock);
-    return o != NULL;
+    return free_object(handle, BITMAP);
 }
 
 /*
@@ -372,14 +370,7 @@ BOOL GetIconInfo(void *hIcon, ICONINFO *info)
 
 BOOL DestroyIcon(void *hIcon)
 {
-    pthread_mutex_lock(&lock);
-    struct object *icon = find_object(hIcon, 0);
-    if (icon && icon->kind == ICON) {
-        GdipDisposeImage(icon->bitmap);
-        remove_object(icon);
-    }
-    pthread_mutex_unlock(&lock);
-    return icon != NULL;
+    return free_object(hIcon, ICON);
 }
 
 /* ---------------------------------------------------------------- user32: the global hotkey */
