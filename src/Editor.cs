@@ -35,23 +35,46 @@ namespace GoonCam
                 if (_recording != null)
                 {
                     _recording.Changed -= this.Recording_Changed;
-                    _recording.SelectionChanged -= this.Recording_Changed;
+                    _recording.SelectionChanged -= this.Recording_SelectionChanged;
                 }
                 _recording = value;
                 if (_recording != null)
                 {
                     _recording.Changed += this.Recording_Changed;
-                    _recording.SelectionChanged += this.Recording_Changed;
+                    _recording.SelectionChanged += this.Recording_SelectionChanged;
                 }
                 _grid.Recording = value;
                 _grid.Clear();
+                this.UpdateHistory();
                 this.UpdateControls();
             }
         }
 
         private void Recording_Changed(object sender, EventArgs e)
         {
+            this.UpdateHistory();
             this.UpdateControls();
+        }
+
+        private void Recording_SelectionChanged(object sender, EventArgs e)
+        {
+            this.UpdateControls();
+        }
+
+        /// <summary>
+        /// Lists the commands; the current one is the last that was applied.
+        /// </summary>
+        private void UpdateHistory()
+        {
+            _updatingHistory = true;
+            _historyComboBox.Items.Clear();
+            if (_recording != null)
+            {
+                _historyComboBox.Items.AddRange(_recording.CommandNames.ToArray<object>());
+                _historyComboBox.SelectedIndex = _recording.CurrentCommandIndex - 1;
+            }
+            _historyComboBox.Enabled = _historyComboBox.Items.Count > 0;
+            _updatingHistory = false;
         }
 
         /// <summary>
@@ -71,18 +94,6 @@ namespace GoonCam
             _undoButton.ToolTipText = _undoButton.Enabled ? _recording.PreviousCommand : "";
             _redoButton.Enabled = hasRecording && _recording.CanRedo;
             _redoButton.ToolTipText = _redoButton.Enabled ? _recording.NextCommand : "";
-
-            _updatingHistory = true;
-            _historyComboBox.Items.Clear();
-            if (hasRecording)
-            {
-                _historyComboBox.Items.AddRange(_recording.CommandNames.ToArray<object>());
-                // The history lists the commands; the current one is the last that was applied.
-                _historyComboBox.SelectedIndex = _recording.CurrentCommandIndex - 1;
-            }
-            _historyComboBox.Enabled = _historyComboBox.Items.Count > 0;
-            _updatingHistory = false;
-
             _selectAllButton.Enabled = hasFrames;
             _deleteButton.Enabled = hasSelection;
             _deleteAndAddDelayButton.Enabled = hasSelection;
@@ -272,7 +283,7 @@ namespace GoonCam
             if (_recording != null)
             {
                 _recording.Changed -= this.Recording_Changed;
-                _recording.SelectionChanged -= this.Recording_Changed;
+                _recording.SelectionChanged -= this.Recording_SelectionChanged;
             }
         }
 
