@@ -89,7 +89,8 @@ namespace GoonCam
 		public void StartRecording()
 		{
 			_recording.InvalidateThumbnails();
-			_addedFrames.Clear();
+			// Each pause hands its list to a command, so every start begins a new one.
+			_addedFrames = new List<FrameInfo>();
 
 			_isRecording = true;
 			_stopwatch.Start();
@@ -158,8 +159,9 @@ namespace GoonCam
 		{
 			int screenWidth = Screen.GetWorkingArea(new Point(_x, _y)).Width;
 
-			// This keeps running after recording stops until every captured slot has been encoded.
-			while (_isRecording || !_convertQueue.IsEmpty) {
+			// This keeps running after recording stops, and after the record thread has queued its
+			// last slot, until every captured slot has been encoded.
+			while (_isRecording || _recordThread.IsAlive || !_convertQueue.IsEmpty) {
 				// Up to four slots are taken per batch. Batch position i owns _convertStreams[i],
 				// so the parallel bodies never share a stream.
 				int[] bitmapIndexes = new int[4];
@@ -248,7 +250,9 @@ namespace GoonCam
 		List<FrameInfo> _addedFrames = new List<FrameInfo>();
 		void SaveThread()
 		{
-			while (_isRecording || !_saveQueue.IsEmpty) {
+			// The convert thread may still be encoding a batch after recording stops, so this
+			// runs until it has queued its last frames.
+			while (_isRecording || _convertThread.IsAlive || !_saveQueue.IsEmpty) {
 				Tuple<Size, Size, byte[], byte[]> queueItem = null;
 				if (!_saveQueue.IsEmpty && _saveQueue.TryDequeue(out queueItem)) {
 					_recording.SaveThumbnail(queueItem.Item2, queueItem.Item4);

@@ -15,11 +15,7 @@ namespace GoonCam.Tests
             using (var window = new Form { FormBorderStyle = FormBorderStyle.None, BackColor = Color.Red, StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(20, 20, 200, 150) })
             {
                 window.Show();
-                var shown = Stopwatch.StartNew();
-                while (shown.ElapsedMilliseconds < 1000)
-                {
-                    Application.DoEvents();
-                }
+                Pump(1000);
                 var recording = new Recording();
                 var capturer = new ImageCapturer(recording, 60, 50, 100, 80, Settings.FPS);
 
@@ -34,6 +30,49 @@ namespace GoonCam.Tests
                 Assert.Equal(new Size(100, 80), recording.ImageSize);
                 recording.LoadThumbnails();
                 Assert.True(Frames.Near(recording.GetFrameImage(recording.FramesCount - 1).GetPixel(50, 40), Color.Red));
+            }
+        }
+
+        [Fact]
+        public void EachPauseAddsEveryFrameCapturedBeforeIt()
+        {
+            using (var window = new Form { FormBorderStyle = FormBorderStyle.None, BackColor = Color.Red, StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(0, 0, 1280, 800) })
+            {
+                window.Show();
+                Pump(1000);
+                var recording = new Recording();
+                var capturer = new ImageCapturer(recording, 0, 0, 1280, 800, 30);
+
+                capturer.StartRecording();
+                Thread.Sleep(700);
+                capturer.StopRecording();
+                window.BackColor = Color.Blue;
+                Pump(500);
+                capturer.StartRecording();
+                Thread.Sleep(300);
+                capturer.StopRecording();
+                capturer.Cleanup();
+
+                // Frames still being encoded at the first pause belong to the first command, and
+                // the second pause leaves that command as it was.
+                var commands = recording.Commands.Cast<AddFramesCommand>().ToList();
+                var first = commands[0].Frames.Count;
+                Assert.Equal(recording.FramesCount, first + commands[1].Frames.Count);
+                recording.LoadThumbnails();
+                for (int i = 0; i < recording.FramesCount; i++)
+                {
+                    var thumbnail = recording.GetFrameImage(i);
+                    Assert.True(Frames.Near(thumbnail.GetPixel(thumbnail.Width / 4, thumbnail.Height / 4), i < first ? Color.Red : Color.Blue), "frame " + i);
+                }
+            }
+        }
+
+        static void Pump(int milliseconds)
+        {
+            var shown = Stopwatch.StartNew();
+            while (shown.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
             }
         }
     }
