@@ -199,6 +199,8 @@ namespace GoonCam
 					}
 
 					_convertStreams[i].Seek(0, SeekOrigin.Begin);
+					// The last thumbnail is cut off, so no byte of it stays behind a shorter PNG.
+					_convertStreams[i].SetLength(0);
 					bitmap.Save(_convertStreams[i], ImageFormat.Png);
 					// bitmaps holds the full PNG at i*2 and the JPEG thumbnail at i*2+1.
 					bitmaps[i * 2] = _convertStreams[i].ToArray();
