@@ -95,10 +95,11 @@ namespace GoonCam
                             }
 
                             IntPtr hOrgBMP = GDI32.SelectObject(mskTmpHdc, mskTmpHBitmap);
-                            GDI32.DeleteDC(hOrgBMP);
+                            GDI32.DeleteObject(hOrgBMP);
                             GDI32.DeleteDC(mskTmpHdc);
 
                             graphicsTmp.ReleaseHdc(graphicsTmpHdc);
+                            graphicsTmp.Dispose();
 
                             // set white to transparent
                             dstTmp.MakeTransparent(Color.White);
@@ -148,6 +149,11 @@ namespace GoonCam
         {
             // Get information about the current cursor           
             User32.CURSORINFO? cursorInfo = User32.GetCursorInfo();
+            // Without cursor info there is no cursor to draw, as with a hidden one.
+            if (!cursorInfo.HasValue)
+            {
+                return new Tuple<int, int, Bitmap>(0, 0, null);
+            }
 
             IntPtr hCursor = cursorInfo.Value.hCursor;
 
@@ -230,7 +236,12 @@ namespace GoonCam
             {
                 using (Graphics g = Graphics.FromImage(image))
                 {
-                    g.DrawImage(GetIcon(), GetCursorCoordinates());
+                    // A hidden cursor has no image, and nothing is drawn for it.
+                    Bitmap icon = GetIcon();
+                    if (icon != null)
+                    {
+                        g.DrawImage(icon, GetCursorCoordinates());
+                    }
                 }
             }
         }
