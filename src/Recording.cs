@@ -851,21 +851,22 @@ namespace GoonCam
             string imagemagickParams = " -loop 0 ";
             int currentFrameDelay = -1;
             int startIndex = -1;
-            // Consecutive frames with equal delay are merged into one "-delay d file[a-b]" run.
-            // With StartFrame 0 and delays 100,100,100,50,50, the runs are "-delay 10 file[0-2]"
-            // and "-delay 5 file[3-4]".
+            // Each frame is its TIFF page, which the mapper gives. Consecutive frames with equal
+            // delay on consecutive pages are merged into one "-delay d file[a-b]" run. With
+            // StartFrame 0, pages 0-4 and delays 100,100,100,50,50, the runs are
+            // "-delay 10 file[0-2]" and "-delay 5 file[3-4]".
             for (int frameIndex = gifParams.StartFrame; frameIndex < Math.Min(FramesCount, gifParams.StartFrame + gifParams.Length); frameIndex++)
             {
                 if (frameIndex == gifParams.StartFrame)
                 {
                     currentFrameDelay = Frames[frameIndex].Delay;
-                    startIndex = frameIndex;
+                    startIndex = mapper[frameIndex];
                     // The delay is divided by 10 for ImageMagick's -delay, which counts hundredths
                     // of a second. Math.Round on decimal rounds halves to even, so 125 gives 12
                     // and 135 gives 14.
                     imagemagickParams += " -delay " + ((int)Math.Round((decimal)currentFrameDelay / 10)).ToString() + " " + tiffFileShortName + "[" + (startIndex) + "-";
                 }
-                else if (Frames[frameIndex].Delay == currentFrameDelay)
+                else if (Frames[frameIndex].Delay == currentFrameDelay && mapper[frameIndex] == startIndex + 1)
                 {
                     startIndex++;
                 }
@@ -873,7 +874,7 @@ namespace GoonCam
                 {
                     currentFrameDelay = Frames[frameIndex].Delay;
                     imagemagickParams += startIndex + "] ";
-                    startIndex++;
+                    startIndex = mapper[frameIndex];
                     imagemagickParams += " -delay " + ((int)Math.Round((decimal)currentFrameDelay / 10)).ToString() + " " + tiffFileShortName + "[" + (startIndex) + "-";
                 }
             }

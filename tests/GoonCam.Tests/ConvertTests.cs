@@ -42,6 +42,30 @@ namespace GoonCam.Tests
             }
         }
 
+        [Fact]
+        public void ConvertTakesEachFrameFromItsOwnImageAfterAReverseAndAPaste()
+        {
+            var colors = new[] { Color.Red, Color.Lime, Color.Blue };
+            var recording = Frames.WithColors(colors, new[] { 100, 100, 100 });
+            Frames.Select(recording, 0, 1, 2);
+            recording.Execute(new ReverseCommand(recording.Selection));
+            Frames.Select(recording, 0);
+            recording.Execute(new CopyCommand(recording.Selection));
+            recording.LastSelectedFrame = 2;
+            recording.Execute(new PasteCommand(recording.Selection));
+
+            using (var gif = Convert(recording))
+            {
+                var expected = new[] { Color.Blue, Color.Lime, Color.Red, Color.Blue };
+                Assert.Equal(4, gif.GetFrameCount(FrameDimension.Time));
+                for (int i = 0; i < 4; i++)
+                {
+                    gif.SelectActiveFrame(FrameDimension.Time, i);
+                    Assert.True(Frames.Near(((Bitmap)gif).GetPixel(20, 15), expected[i]), "frame " + i);
+                }
+            }
+        }
+
         /// <summary>
         /// The whole recording at its own size, as the Convert screen does by default.
         /// </summary>
