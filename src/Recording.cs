@@ -107,7 +107,7 @@ namespace GoonCam
         {
             get
             {
-                // Size.Empty marks the cached size as stale; SaveImage resets it.
+                // Size.Empty marks the cached size as stale; SaveImage and every change reset it.
                 if (_imageSize == Size.Empty)
                 {
                     RecalculateImagesSize();
@@ -186,6 +186,7 @@ namespace GoonCam
         private void Recording_Changed(object sender, EventArgs e)
         {
             DeleteTemporaryTiffFile();
+            _imageSize = Size.Empty;
         }
         #endregion
 
@@ -687,18 +688,18 @@ namespace GoonCam
         private void GetImageSizeFromFile(List<int> fileIndexes, FileStream file, ref int fileCounter, ref int currentFileIndex)
         {
             var reader = new BinaryReader(file);
-            // The scan stops once every referenced index has been passed. Every header read along
-            // the way takes part in the maximum.
+            // The scan stops once every referenced index has been passed. Only the headers of
+            // referenced records take part in the maximum.
             while (file.Position < file.Length && currentFileIndex < fileIndexes.Count)
             {
                 var length = reader.ReadInt32();
                 var width = reader.ReadInt32();
                 var height = reader.ReadInt32();
-                if (width > _imageSize.Width)
+                if (fileIndexes[currentFileIndex] == fileCounter && width > _imageSize.Width)
                 {
                     _imageSize.Width = width;
                 }
-                if (height > _imageSize.Height)
+                if (fileIndexes[currentFileIndex] == fileCounter && height > _imageSize.Height)
                 {
                     _imageSize.Height = height;
                 }

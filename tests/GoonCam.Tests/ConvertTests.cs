@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -64,6 +65,20 @@ namespace GoonCam.Tests
                     Assert.True(Frames.Near(((Bitmap)gif).GetPixel(20, 15), expected[i]), "frame " + i);
                 }
             }
+        }
+
+        [Fact]
+        public void ImageSizeIsTheLargestOfTheFramesLeft()
+        {
+            var recording = Frames.WithColors(new[] { Color.Red, Color.Lime }, new[] { 100, 100 });
+            var large = recording.SaveImage(new Size(80, 60), new byte[1]);
+            recording.Execute(new AddFramesCommand(new List<FrameInfo> { new FrameInfo { FileIndex = large, Delay = 100, Visible = true } }));
+            Assert.Equal(new Size(80, 60), recording.ImageSize);
+
+            Frames.Select(recording, 2);
+            recording.Execute(new DeleteCommand(recording.Selection));
+
+            Assert.Equal(new Size(40, 30), recording.ImageSize);
         }
 
         /// <summary>
