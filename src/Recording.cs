@@ -363,6 +363,7 @@ namespace GoonCam
             // The saved .tb file is read before the temp file, so a thumbnail's list position
             // equals the record index that FileIndex refers to across both files.
             _thumbnails = new List<byte[]>();
+            _thumbnailSize = Size.Empty;
             if (!String.IsNullOrWhiteSpace(FileName))
             {
                 LoadThumbnails(GetFilePathWithoutExtension(FileName) + ".tb", false);
@@ -388,7 +389,6 @@ namespace GoonCam
         /// </summary>
         private void LoadThumbnails(string fileName, bool isTempFile)
         {
-            _thumbnailSize = Size.Empty;
             var file = isTempFile ? _tempThumbnailsFileStream : File.Open(fileName, FileMode.Open);
             file.Seek(0, SeekOrigin.Begin);
             var reader = new BinaryReader(file);
