@@ -138,6 +138,7 @@ namespace GoonCam
         private Process _gifConversionProcess;
         private string _tiffFileName;
         private string _imagemagickErrors = "";
+        private static XmlSerializer _serializer;
         #endregion
 
         #region Structs
@@ -638,10 +639,15 @@ namespace GoonCam
         /// <summary>
         /// Each Command subclass in the assembly is registered as an XML element named after its
         /// type, so the polymorphic Commands list can be written and read back. Renaming a subclass
-        /// changes its element name, and saved files that use the old name no longer load.
+        /// changes its element name, and saved files that use the old name no longer load. A
+        /// serializer with overrides builds an assembly of its own, so one is made and kept.
         /// </summary>
         private static XmlSerializer GetSerializer()
         {
+            if (_serializer != null)
+            {
+                return _serializer;
+            }
             var commandsAttributes = new XmlAttributes();
             var commandTypes = from commandType in typeof(Command).Assembly.GetTypes()
                                where commandType.IsSubclassOf(typeof(Command))
@@ -657,8 +663,8 @@ namespace GoonCam
             var xmlOverrides = new XmlAttributeOverrides();
             xmlOverrides.Add(typeof(Recording), "Commands", commandsAttributes);
 
-            var serializer = new XmlSerializer(typeof(Recording), xmlOverrides);
-            return serializer;
+            _serializer = new XmlSerializer(typeof(Recording), xmlOverrides);
+            return _serializer;
         }
 
         private void RecalculateImagesSize()
