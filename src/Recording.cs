@@ -821,17 +821,20 @@ namespace GoonCam
 
         public void CancelGifConversion()
         {
-            if (_gifConversionThread != null)
+            // The conversion thread clears both fields when it ends, so they are read once here.
+            var thread = _gifConversionThread;
+            if (thread != null)
             {
                 // The thread is aborted first, then the converter is killed, so the blocking read
                 // of its output ends and Join can return.
-                _gifConversionThread.Abort();
-                if (_gifConversionProcess != null)
+                thread.Abort();
+                var process = _gifConversionProcess;
+                if (process != null)
                 {
-                    _gifConversionProcess.Kill();
+                    process.Kill();
                     _gifConversionProcess = null;
                 }
-                _gifConversionThread.Join();
+                thread.Join();
                 _gifConversionThread = null;
                 if (!string.IsNullOrWhiteSpace(_tiffFileName))
                 {
