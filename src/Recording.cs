@@ -393,28 +393,34 @@ namespace GoonCam
             var file = isTempFile ? _tempThumbnailsFileStream : File.Open(fileName, FileMode.Open);
             file.Seek(0, SeekOrigin.Begin);
             var reader = new BinaryReader(file);
-            while (file.Position < file.Length)
+            try
             {
-                var length = reader.ReadInt32();
-                var width = reader.ReadInt32();
-                var height = reader.ReadInt32();
-                var buffer = new byte[length];
-                reader.Read(buffer, 0, length);
-                _thumbnails.Add(buffer);
-                if (width > _thumbnailSize.Width)
+                while (file.Position < file.Length)
                 {
-                    _thumbnailSize.Width = width;
-                }
-                if (height > _thumbnailSize.Height)
-                {
-                    _thumbnailSize.Height = height;
+                    var length = reader.ReadInt32();
+                    var width = reader.ReadInt32();
+                    var height = reader.ReadInt32();
+                    var buffer = new byte[length];
+                    reader.Read(buffer, 0, length);
+                    _thumbnails.Add(buffer);
+                    if (width > _thumbnailSize.Width)
+                    {
+                        _thumbnailSize.Width = width;
+                    }
+                    if (height > _thumbnailSize.Height)
+                    {
+                        _thumbnailSize.Height = height;
+                    }
                 }
             }
-            // The temp stream stays open because SaveThumbnail keeps appending to it, and closing
-            // it would delete the file.
-            if (!isTempFile)
+            finally
             {
-                file.Close();
+                // The temp stream stays open because SaveThumbnail keeps appending to it, and
+                // closing it would delete the file.
+                if (!isTempFile)
+                {
+                    file.Close();
+                }
             }
         }
         #endregion
@@ -558,27 +564,29 @@ namespace GoonCam
             var fileName = GetFilePathWithoutExtension(archiveFilePath) + ".xml";
             try
             {
-                var metaDataStream = File.Open(fileName, FileMode.Open);
-                var reader = new XmlTextReader(metaDataStream);
-                // With no resolver, external entities and DTDs in the file are not fetched.
-                reader.XmlResolver = null;
-                var serializer = GetSerializer();
-                if (!serializer.CanDeserialize(reader))
+                using (var metaDataStream = File.Open(fileName, FileMode.Open))
                 {
-                    throw new IncorrectMetadataFormatException(String.Format(Properties.Resources.XmlLoadingError, fileName));
+                    var reader = new XmlTextReader(metaDataStream);
+                    // With no resolver, external entities and DTDs in the file are not fetched.
+                    reader.XmlResolver = null;
+                    var serializer = GetSerializer();
+                    if (!serializer.CanDeserialize(reader))
+                    {
+                        throw new IncorrectMetadataFormatException(String.Format(Properties.Resources.XmlLoadingError, fileName));
+                    }
+                    // CanDeserialize has already read up to the root element through the reader, so
+                    // the raw stream is rewound before Deserialize.
+                    metaDataStream.Seek(0, SeekOrigin.Begin);
+                    var result = (Recording)serializer.Deserialize(metaDataStream);
+                    metaDataStream.Close();
+                    // Replays every stored command to rebuild Frames, because frames themselves are
+                    // not serialized.
+                    result._currentCommandIndex = result.Commands.Count;
+                    result.ExecuteStoredCommands();
+                    result.FileName = archiveFilePath;
+                    result.Unsaved = false;
+                    return result;
                 }
-                // CanDeserialize has already read up to the root element through the reader, so
-                // the raw stream is rewound before Deserialize.
-                metaDataStream.Seek(0, SeekOrigin.Begin);
-                var result = (Recording)serializer.Deserialize(metaDataStream);
-                metaDataStream.Close();
-                // Replays every stored command to rebuild Frames, because frames themselves are
-                // not serialized.
-                result._currentCommandIndex = result.Commands.Count;
-                result.ExecuteStoredCommands();
-                result.FileName = archiveFilePath;
-                result.Unsaved = false;
-                return result;
             }
             catch (XmlException)
             {
@@ -730,35 +738,37 @@ namespace GoonCam
                 return;
             }
             _tiffFileName = Path.GetTempFileName();
-            var tiffStream = File.Create(_tiffFileName);
-            Image tiffImage = null;
-            // TIFF pages hold only the distinct referenced records, in ascending file index order.
-            // A record used by several frames appears once.
-            var fileIndexes = (from f in Frames select f.FileIndex).OrderBy(f => f).Distinct().ToList<int>();
-            int fileCounter = 0;
-            int currentFileIndex = 0;
-            if (!string.IsNullOrWhiteSpace(FileName))
+            using (var tiffStream = File.Create(_tiffFileName))
             {
-                using (var file = File.Open(GetFilePathWithoutExtension(FileName) + ".rec", FileMode.Open))
+                Image tiffImage = null;
+                // TIFF pages hold only the distinct referenced records, in ascending file index order.
+                // A record used by several frames appears once.
+                var fileIndexes = (from f in Frames select f.FileIndex).OrderBy(f => f).Distinct().ToList<int>();
+                int fileCounter = 0;
+                int currentFileIndex = 0;
+                if (!string.IsNullOrWhiteSpace(FileName))
                 {
-                    CopyFramesFromSourceToTiff(fileIndexes, file, tiffStream, ref tiffImage, ref fileCounter, ref currentFileIndex);
+                    using (var file = File.Open(GetFilePathWithoutExtension(FileName) + ".rec", FileMode.Open))
+                    {
+                        CopyFramesFromSourceToTiff(fileIndexes, file, tiffStream, ref tiffImage, ref fileCounter, ref currentFileIndex);
+                    }
                 }
+                if (_tempImagesFileStream != null)
+                {
+                    _tempImagesFileStream.Seek(0, SeekOrigin.Begin);
+                    CopyFramesFromSourceToTiff(fileIndexes, _tempImagesFileStream, tiffStream, ref tiffImage, ref fileCounter, ref currentFileIndex);
+                }
+                // Writing the Flush flag closes the multi-page TIFF; the last page is not complete
+                // without it.
+                if (tiffImage != null)
+                {
+                    var parameters = new EncoderParameters(1);
+                    parameters.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
+                    tiffImage.SaveAdd(parameters);
+                    tiffImage.Dispose();
+                }
+                tiffStream.Close();
             }
-            if (_tempImagesFileStream != null)
-            {
-                _tempImagesFileStream.Seek(0, SeekOrigin.Begin);
-                CopyFramesFromSourceToTiff(fileIndexes, _tempImagesFileStream, tiffStream, ref tiffImage, ref fileCounter, ref currentFileIndex);
-            }
-            // Writing the Flush flag closes the multi-page TIFF; the last page is not complete
-            // without it.
-            if (tiffImage != null)
-            {
-                var parameters = new EncoderParameters(1);
-                parameters.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
-                tiffImage.SaveAdd(parameters);
-                tiffImage.Dispose();
-            }
-            tiffStream.Close();
         }
 
         private void CopyFramesFromSourceToTiff(List<int> fileIndexes, FileStream file, FileStream tiffStream, ref Image tiffImage, ref int fileCounter, ref int currentFileIndex)
