@@ -37,6 +37,10 @@ namespace GoonCam
             // of the new recording.
             set
             {
+                if (_recording != null)
+                {
+                    _recording.Changed -= _recording_Changed;
+                }
                 _recording = value;
                 if (_recording != null)
                 {
@@ -127,6 +131,10 @@ namespace GoonCam
             _thumbnailWindowHeight = 0;
             _columns = 5;
             _rows = 0;
+            if (_graphics != null)
+            {
+                _graphics.Dispose();
+            }
             _graphics = null;
             _verticalOffset = 0;
             _scrollBar.Maximum = 0;
@@ -218,9 +226,9 @@ namespace GoonCam
         }
 
         /// <summary>
-        /// Returns -2 when the point is outside the panel, the layout is not built yet, or the cell
-        /// is past the last frame. Returns -1 for the first cell, which holds no frame, and a frame
-        /// index otherwise.
+        /// Returns -2 when the point is outside the panel or right of the last column, the layout is
+        /// not built yet, or the cell is past the last frame. Returns -1 for the first cell, which
+        /// holds no frame, and a frame index otherwise.
         /// </summary>
         private int ScreenPointToIndex(Point p)
         {
@@ -233,6 +241,10 @@ namespace GoonCam
             x = Control.MousePosition.X - screenRect.Left;
             y = Control.MousePosition.Y - screenRect.Top + _verticalOffset;
 
+            // Where the panel width is not a multiple of the columns, a strip right of the last
+            // column holds no cell.
+            if (x / _thumbnailWindowWidth >= _columns)
+                return -2;
             // Cells are shifted by one, so cell 0 is the empty slot for index -1. With 5 columns,
             // the cell at column 2 of row 1 gives 2 + 5 - 1 = 6.
             index = x / _thumbnailWindowWidth + _columns * (y / _thumbnailWindowHeight) - 1;
@@ -366,6 +378,10 @@ namespace GoonCam
         {
             // The cached Graphics was made for the old size, so it is dropped and created again on
             // the next paint.
+            if (_graphics != null)
+            {
+                _graphics.Dispose();
+            }
             _graphics = null;
             _drawingPanel.Invalidate();
         }
