@@ -59,6 +59,9 @@ namespace GoonCam
 			get { return _recording; }
 			set
 			{
+				if (_recording != null) {
+					_recording.Changed -= _recording_Changed;
+				}
 				_recording = value;
 				if (_recording != null) {
 					_recording.Changed += _recording_Changed;
@@ -119,10 +122,9 @@ namespace GoonCam
 					int y = (Height - _image.Height) / 2;
 					int w = _image.Width;
 					int h = _image.Height;
-					_graphics.DrawImage(_image, x, y, w, h);
-					// Mono sends drawing to the X server only when idle, and the Invalidate below
-					// leaves it no idle time, so the frame is flushed here.
-					_graphics.Flush();
+					// The frame goes on the surface that Paint gives, which the composited window
+					// buffers.
+					e.Graphics.DrawImage(_image, x, y, w, h);
 				}
 				// Invalidating from inside Paint keeps repainting for as long as playback runs.
 				// This is what drives frame timing.
