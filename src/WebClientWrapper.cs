@@ -236,8 +236,8 @@ namespace GoonCam
                             Error = task.Exception;
                             State = UploadState.Error;
                         }
-                        
-                        if (task.IsCompleted)
+                        // A faulted task is completed as well, and its Error state stays.
+                        else if (task.IsCompleted)
                         {
                             State = UploadState.InProgress;
                         }  
