@@ -178,8 +178,8 @@ namespace GoonCam
                 WebResponse response = webException.Response;
 
                 System.IO.Stream stream = response.GetResponseStream();
-                // Reply bytes outside ASCII are decoded as '?'.
-                using (System.IO.StreamReader reader = new System.IO.StreamReader(stream, Encoding.ASCII))
+                // The reply is JSON, so its bytes are decoded as UTF-8.
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(stream, Encoding.UTF8))
                 {
                     return JObject.Parse(reader.ReadToEnd());
                 }
@@ -325,9 +325,10 @@ namespace GoonCam
             {
                 _result = JObject.Parse(result);
             }
-            catch
+            catch (Exception exception)
             {
-                Error = e.Error;
+                // A reply that is no JSON is the error itself.
+                Error = exception;
                 State = UploadState.Error;
                 Close();
                 return;
@@ -341,7 +342,7 @@ namespace GoonCam
         {
             AsyncCompleted(e, 
                 (!e.Cancelled && e.Error == null) ? 
-                    Encoding.ASCII.GetString(e.Result) :
+                    Encoding.UTF8.GetString(e.Result) :
                     null);
         }
 
