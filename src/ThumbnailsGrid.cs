@@ -122,8 +122,8 @@ namespace GoonCam
         }
 
         /// <summary>
-        /// Resets the layout so the next paint rebuilds it. Setting _graphics to null makes the
-        /// paint handler create it again.
+        /// Resets the layout so the next paint rebuilds it. Setting _graphics to null drops the
+        /// last paint's Graphics.
         /// </summary>
         public void Clear()
         {
@@ -131,10 +131,6 @@ namespace GoonCam
             _thumbnailWindowHeight = 0;
             _columns = 5;
             _rows = 0;
-            if (_graphics != null)
-            {
-                _graphics.Dispose();
-            }
             _graphics = null;
             _verticalOffset = 0;
             _scrollBar.Maximum = 0;
@@ -376,12 +372,8 @@ namespace GoonCam
 
         private void _drawingPanel_Resize(object sender, EventArgs e)
         {
-            // The cached Graphics was made for the old size, so it is dropped and created again on
-            // the next paint.
-            if (_graphics != null)
-            {
-                _graphics.Dispose();
-            }
+            // The last paint's Graphics was for the old size, so it is dropped, and the next paint
+            // brings its own.
             _graphics = null;
             _drawingPanel.Invalidate();
         }
@@ -390,10 +382,9 @@ namespace GoonCam
         {
             try
             {
-                if (_graphics == null)
-                {
-                    _graphics = _drawingPanel.CreateGraphics();
-                }
+                // Each paint draws on the surface that Paint gives, which the composited panel
+                // buffers.
+                _graphics = e.Graphics;
 
                 DrawThumbnails();
 
