@@ -133,10 +133,10 @@ namespace GoonCam
 					GDI32.BitBlt(_hdcDest[slotIndex], 0, 0, _width, _height, _hdcSrc, _x, _y, GDI32.TernaryRasterOperations.SRCCOPY);
 					_convertQueue.Enqueue(slotIndex);
 
-					int timeToNextFrame = (int)(_stopwatch.ElapsedMilliseconds - timestamp);
+					int captureTime = (int)(_stopwatch.ElapsedMilliseconds - timestamp);
 					// The frame budget uses integer division, so 30 fps gives 33 ms, and a 10 ms
 					// capture then sleeps 23 ms. _fps must be positive, because zero throws here.
-					int timeDelta = 1000 / _fps - timeToNextFrame;
+					int timeDelta = 1000 / _fps - captureTime;
 					if(timeDelta < 0) {
 						timeDelta = 0;
 					}

@@ -9,7 +9,7 @@ namespace GoonCam
         private System.Windows.Forms.Button _recordButton;
         private System.Windows.Forms.Button _editButton;
         private System.Windows.Forms.Button _settingsButton;
-        private System.Windows.Forms.Button _saveButton;
+        private System.Windows.Forms.Button _convertButton;
 
         /// <summary>
         /// Clean up any resources being used.
@@ -34,23 +34,23 @@ namespace GoonCam
         {
             this.components = new System.ComponentModel.Container();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
-            this._saveButton = new System.Windows.Forms.Button();
+            this._convertButton = new System.Windows.Forms.Button();
             this._settingsButton = new System.Windows.Forms.Button();
             this._editButton = new System.Windows.Forms.Button();
             this._recordButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // _saveButton
+            // _convertButton
             // 
-            this._saveButton.Enabled = false;
-            this._saveButton.Image = global::GoonCam.Properties.Resources.convert;
-            this._saveButton.Location = new System.Drawing.Point(231, 2);
-            this._saveButton.Name = "_saveButton";
-            this._saveButton.Size = new System.Drawing.Size(70, 70);
-            this._saveButton.TabIndex = 0;
-            this.toolTip1.SetToolTip(this._saveButton, "Convert");
-            this._saveButton.UseVisualStyleBackColor = true;
-            this._saveButton.Click += new System.EventHandler(this._saveButton_Click);
+            this._convertButton.Enabled = false;
+            this._convertButton.Image = global::GoonCam.Properties.Resources.convert;
+            this._convertButton.Location = new System.Drawing.Point(231, 2);
+            this._convertButton.Name = "_convertButton";
+            this._convertButton.Size = new System.Drawing.Size(70, 70);
+            this._convertButton.TabIndex = 0;
+            this.toolTip1.SetToolTip(this._convertButton, "Convert");
+            this._convertButton.UseVisualStyleBackColor = true;
+            this._convertButton.Click += new System.EventHandler(this._saveButton_Click);
             // 
             // _settingsButton
             // 
@@ -90,7 +90,7 @@ namespace GoonCam
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(305, 74);
-            this.Controls.Add(this._saveButton);
+            this.Controls.Add(this._convertButton);
             this.Controls.Add(this._settingsButton);
             this.Controls.Add(this._editButton);
             this.Controls.Add(this._recordButton);

@@ -21,7 +21,7 @@ namespace GoonCam
         {
             var form = new RecorderForm();
             form.Recording = _recording;
-            form.RecordingCreated += this.f_RecordingCreated;
+            form.RecordingCreated += this.RecorderForm_RecordingCreated;
             // While a child window is open the launcher stays hidden, and it returns when the
             // child closes.
             form.FormClosed += (s, a) => { this.Show(); };
@@ -29,7 +29,7 @@ namespace GoonCam
             this.Hide();
         }
 
-        private void f_RecordingCreated(object sender, EventArgs e)
+        private void RecorderForm_RecordingCreated(object sender, EventArgs e)
         {
             _recording = ((RecorderForm)sender).Recording;
         }
@@ -131,7 +131,7 @@ namespace GoonCam
         {
             // Convert needs frames. Checking here updates the button whenever the launcher
             // repaints.
-            _saveButton.Enabled = _recording != null && _recording.FramesCount > 0;
+            _convertButton.Enabled = _recording != null && _recording.FramesCount > 0;
         }
     }
 }

@@ -793,20 +793,20 @@ namespace GoonCam
                     var memoryStream = new MemoryStream(buffer);
                     // The MemoryStream is not disposed because GDI+ reads from it for as long as
                     // the image lives.
-                    var tillFrame = Image.FromStream(memoryStream);
+                    var tiffFrame = Image.FromStream(memoryStream);
 
                     // The first decoded frame becomes the multi-page image and is saved with
                     // MultiFrame. Later frames are added to it as pages. It is passed by ref so
                     // the temp file can keep adding to the image started from the saved file.
                     if (tiffImage == null)
                     {
-                        tiffImage = tillFrame;
+                        tiffImage = tiffFrame;
                         tiffImage.Save(tiffStream, imageCodecInfo, saveFirstEncoderParams);
                     }
                     else
                     {
-                        tiffImage.SaveAdd(tillFrame, saveOtherEncoderParams);
-                        tillFrame.Dispose();
+                        tiffImage.SaveAdd(tiffFrame, saveOtherEncoderParams);
+                        tiffFrame.Dispose();
                     }
                     currentFileIndex++;
                 }

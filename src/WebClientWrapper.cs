@@ -67,7 +67,7 @@ namespace GoonCam
         /// <summary>
         /// From 0 to 100. Use with OnProgressUpdate
         /// </summary>
-        public int Progess { get; private set; }
+        public int Progress { get; private set; }
 
         private string _url;
         private WebClient _client;
@@ -275,11 +275,11 @@ namespace GoonCam
                 return;
             }
 
-            // TotalBytesToSend may be unknown or zero. In that case Progess keeps its last value.
+            // TotalBytesToSend may be unknown or zero. In that case Progress keeps its last value.
             // Example: 512 of 2048 bytes gives 25.
             if (e.TotalBytesToSend > 0)
             {
-                Progess = (int)((decimal)e.BytesSent * 100 / e.TotalBytesToSend);
+                Progress = (int)((decimal)e.BytesSent * 100 / e.TotalBytesToSend);
             }
             if (_onProgressUpdate != null)
             {
