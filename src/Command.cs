@@ -195,7 +195,7 @@ namespace GoonCam
             foreach (int i in Selection.Indexes)
             {
                 // The cast truncates toward zero. For example, 33 * 1.5 = 49.5 becomes 49.
-                recording.Frames[i].Delay = (int)(((float)recording.Frames[i].Delay) * Multiplier);
+                recording.Frames[i].Delay = (int)(recording.Frames[i].Delay * Multiplier);
             }
         }
 

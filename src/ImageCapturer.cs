@@ -216,7 +216,7 @@ namespace GoonCam
 						// keeping the aspect ratio. A 1920 screen and a 1280x720 capture give
 						// 640x360.
 						if (bitmap.Width > screenWidth / 3) {
-							Image thumbnailImage = bitmap.GetThumbnailImage(screenWidth / 3, (int)((float)bitmap.Height / (float)bitmap.Width * screenWidth / 3), ThumbnailCallback, IntPtr.Zero);
+							Image thumbnailImage = bitmap.GetThumbnailImage(screenWidth / 3, (int)((float)bitmap.Height / bitmap.Width * screenWidth / 3), ThumbnailCallback, IntPtr.Zero);
 							thumbnailImage.Save(_convertStreams[i], ImageFormat.Jpeg);
 							thumbnailSizes[i] = thumbnailImage.Size;
 							thumbnailImage.Dispose();
