@@ -162,9 +162,7 @@ namespace GoonCam
                 _cursors.Add(hCursor, GetCursorImageInternal());
             }
 
-            Tuple<int, int, Bitmap> result = _cursors[hCursor];
-
-            return result;
+            return _cursors[hCursor];
         }
 
         #region IDisposable Members
@@ -216,8 +214,7 @@ namespace GoonCam
 
         Bitmap GetIcon()
         {
-            Tuple<int, int, Bitmap>  result = GetCursorImage();
-            return result.Item3;
+            return GetCursorImage().Item3;
          }
         #endregion
 

@@ -120,11 +120,9 @@ namespace GoonCam
 					// the offset goes negative and the edges are cropped.
 					int x = (Width - _image.Width) / 2;
 					int y = (Height - _image.Height) / 2;
-					int w = _image.Width;
-					int h = _image.Height;
 					// The frame goes on the surface that Paint gives, which the composited window
 					// buffers.
-					e.Graphics.DrawImage(_image, x, y, w, h);
+					e.Graphics.DrawImage(_image, x, y, _image.Width, _image.Height);
 				}
 				// Invalidating from inside Paint keeps repainting for as long as playback runs.
 				// This is what drives frame timing.

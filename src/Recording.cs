@@ -625,7 +625,7 @@ namespace GoonCam
             if (_tempImagesFileStream == null)
             {
                 _tempImagesFileName = Path.GetTempFileName();
-                _tempImagesFileStream = File.Create(_tempImagesFileName, 4096, FileOptions.DeleteOnClose); ;
+                _tempImagesFileStream = File.Create(_tempImagesFileName, 4096, FileOptions.DeleteOnClose);
                 _tempImagesFileStreamWriter = new BinaryWriter(_tempImagesFileStream);
             }
             if (_tempImagesFileStream.Position < _tempImagesFileStream.Length)

@@ -188,10 +188,10 @@ namespace GoonCam
 
             // time is the sum of the delays of all earlier frames, shown divided by 1000 with
             // three decimals. For example, 1500 is shown as "1.500".
-            string timeString = ((float)time / 1000.0f).ToString("0.000");
+            string timeString = (time / 1000.0f).ToString("0.000");
             size = _graphics.MeasureString(timeString, Font);
             _graphics.FillRectangle(_blackBrush, x + width - size.Width - 10, y + height - size.Height - 10, size.Width, size.Height);
-            _graphics.DrawString((time / 1000.0f).ToString("0.000"), Font, _whiteBrush, x + width - size.Width - 10, y + height - size.Height - 10);
+            _graphics.DrawString(timeString, Font, _whiteBrush, x + width - size.Width - 10, y + height - size.Height - 10);
         }
 
         /// <summary>
@@ -288,29 +288,26 @@ namespace GoonCam
                 bitmap.Dispose();
             }
 
-            int bitmapWidth = _bitmapWidth;
-            int bitmapHeight = _bitmapHeight;
-
-            if (bitmapWidth == 0 || bitmapHeight == 0)
+            if (_bitmapWidth == 0 || _bitmapHeight == 0)
                 return;
 
-            float ratio = (float)bitmapHeight / (float)bitmapWidth;
+            float ratio = (float)_bitmapHeight / _bitmapWidth;
 
             _columns = Math.Max(_columns, 1);
             _thumbnailWindowWidth = panelWidth / _columns;
 
             int thumbWidth = _thumbnailWindowWidth - 20;
-            int thumbHeight = (int)(ratio * (float)thumbWidth);
+            int thumbHeight = (int)(ratio * thumbWidth);
 
             _thumbnailWindowHeight = thumbHeight + 20;
             // The +1 counts the empty leading cell.
-            _rows = (int)Math.Ceiling((float)(Recording.FramesCount + 1) / (float)_columns);
+            _rows = (int)Math.Ceiling((float)(Recording.FramesCount + 1) / _columns);
 
             int totalHeight = _rows * _thumbnailWindowHeight;
 
             // The scroll position is kept as a fraction of the maximum, so the same part of the
             // recording stays in view after a resize or a zoom.
-            float oldRatio = _scrollBar.Maximum != 0 ? (float)_scrollBar.Value / (float)_scrollBar.Maximum : 0.0f;
+            float oldRatio = _scrollBar.Maximum != 0 ? (float)_scrollBar.Value / _scrollBar.Maximum : 0.0f;
             _scrollBar.Maximum = Math.Max(totalHeight - _drawingPanel.ClientSize.Height, 0);
             _scrollBar.Value = (int)(oldRatio * _scrollBar.Maximum);
             _verticalOffset = _scrollBar.Value;

@@ -151,11 +151,11 @@ namespace GoonCam
                     // run while the lock is held.
                     switch (State)
                     {
-                        case UploadState.WaitingForResponse: if(_onWaiting != null) { _onWaiting(this); }; break;
-                        case UploadState.InProgress: if(_onUpload != null) { _onUpload(this); }; break;
-                        case UploadState.Complete: if(_onComplete != null) { _onComplete(this); }; break;
-                        case UploadState.Cancelled: if(_onCancelled != null) { _onCancelled(this); }; break;
-                        case UploadState.Error: if(_onError != null) { _onError(this); }; break;
+                        case UploadState.WaitingForResponse: if(_onWaiting != null) { _onWaiting(this); } break;
+                        case UploadState.InProgress: if(_onUpload != null) { _onUpload(this); } break;
+                        case UploadState.Complete: if(_onComplete != null) { _onComplete(this); } break;
+                        case UploadState.Cancelled: if(_onCancelled != null) { _onCancelled(this); } break;
+                        case UploadState.Error: if(_onError != null) { _onError(this); } break;
                     }
                 }
             }
