@@ -86,7 +86,7 @@ namespace GoonCam
             }
         }
         /// <summary>
-        /// Used to capture the esacpe key.
+        /// Used to capture the escape key.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
@@ -94,10 +94,6 @@ namespace GoonCam
             if (msg.WParam.ToInt32() == (int)Keys.Escape)
             {
                 Close();
-            }
-            else
-            {
-                return base.ProcessCmdKey(ref msg, keyData);
             }
             return base.ProcessCmdKey(ref msg, keyData);
 

@@ -181,10 +181,6 @@ namespace GoonCam
             {
                 this.Close();
             }
-            else
-            {
-                return base.ProcessCmdKey(ref msg, keyData);
-            }
             return base.ProcessCmdKey(ref msg, keyData);
         }
 
