@@ -709,16 +709,16 @@ namespace GoonCam
                 var length = reader.ReadInt32();
                 var width = reader.ReadInt32();
                 var height = reader.ReadInt32();
-                if (fileIndexes[currentFileIndex] == fileCounter && width > _imageSize.Width)
-                {
-                    _imageSize.Width = width;
-                }
-                if (fileIndexes[currentFileIndex] == fileCounter && height > _imageSize.Height)
-                {
-                    _imageSize.Height = height;
-                }
                 if (fileIndexes[currentFileIndex] == fileCounter)
                 {
+                    if (width > _imageSize.Width)
+                    {
+                        _imageSize.Width = width;
+                    }
+                    if (height > _imageSize.Height)
+                    {
+                        _imageSize.Height = height;
+                    }
                     file.Seek(length, SeekOrigin.Current);
                     currentFileIndex++;
                 }
